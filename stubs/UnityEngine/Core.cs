@@ -158,11 +158,6 @@ namespace UnityEngine
         {
             bools[name] = value;
         }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool value) && value;
-        }
     }
 
     public class AudioClip : Object
