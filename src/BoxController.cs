@@ -5,9 +5,17 @@ using UnityEngine;
 public class BoxController : MonoBehaviour
 {
     /// <summary>
-    /// Shared by every box; each transport coroutine sets it on entry and clears it on exit.
+    /// Shared by every box; each transport coroutine counts itself in on entry and out on exit.
     /// </summary>
-    public static bool ABoxIsTransporting = false;
+    public static bool ABoxIsTransporting
+    {
+        get
+        {
+            return transportingBoxes > 0;
+        }
+    }
+
+    private static int transportingBoxes = 0;
 
     private static string ColorPropName = "_Color";
 
@@ -60,6 +68,15 @@ public class BoxController : MonoBehaviour
         propBlock = new MaterialPropertyBlock();
         animator = gameObject.GetComponentInChildren<Animator>();
         scaleItem = transform.Find("AnimateMe").gameObject;
+    }
+
+    private void OnDestroy()
+    {
+        // A transport cut off by a scene load never reaches its end, so it counts itself out here.
+        if (isTransporting)
+        {
+            transportingBoxes--;
+        }
     }
 
     /// <summary>
@@ -223,7 +240,7 @@ public class BoxController : MonoBehaviour
     private IEnumerator TransportScale(Vector3 destination)
     {
         isTransporting = true;
-        ABoxIsTransporting = true;
+        transportingBoxes++;
 
         float startTime = Time.time;
         float duration = 0.2f;
@@ -248,13 +265,13 @@ public class BoxController : MonoBehaviour
         
 
         isTransporting = false;
-        ABoxIsTransporting = false;
+        transportingBoxes--;
     }
 
     private IEnumerator TransportAni(Vector3 destination)
     {
         isTransporting = true;
-        ABoxIsTransporting = true;
+        transportingBoxes++;
 
         animator.SetBool("TeleportExit", true);
         yield return new WaitForSeconds(0.2f);
@@ -266,13 +283,13 @@ public class BoxController : MonoBehaviour
 
 
         isTransporting = false;
-        ABoxIsTransporting = false;
+        transportingBoxes--;
     }
 
     private IEnumerator TransportLegacy(Vector3 destination)
     {
         isTransporting = true;
-        ABoxIsTransporting = true;
+        transportingBoxes++;
 
         // Fade out
         rend.material = fadeMaterial;
@@ -308,7 +325,7 @@ public class BoxController : MonoBehaviour
         rend.SetPropertyBlock(propBlock);
         
         isTransporting = false;
-        ABoxIsTransporting = false;
+        transportingBoxes--;
         rend.material = originalMaterial;
         Debug.Log(baseColor);
     }

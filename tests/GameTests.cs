@@ -22,7 +22,6 @@ public class GameTests
     public GameTests()
     {
         Engine.Reset();
-        BoxController.ABoxIsTransporting = false;
         Scenes.Register();
     }
 
@@ -215,6 +214,23 @@ public class GameTests
         Run(25);
         Assert.Equal("6,6 7,4 2,4 13,4", Cells<BoxController>());
         Assert.Equal(1, Played("teleport"));
+    }
+
+    [Fact]
+    public void InputWaitsForEveryTransportButNotForOneCutOffByAReset()
+    {
+        StartLevel();
+        BoxController[] boxes = Object.FindObjectsOfType<BoxController>();
+        boxes[0].StartTransport(new Vector3(5, 2));
+        Run(10);
+        boxes[1].StartTransport(new Vector3(6, 2));
+        Run(15);
+        Press(DownArrow);
+        Assert.Equal("1,6 15,6", Cells<PlayerController>());
+
+        StartLevel();
+        Press(RightArrow, RightArrow, RightArrow, RightArrow, Escape, Return, Return, DownArrow);
+        Assert.Equal("1,5 15,6", Cells<PlayerController>());
     }
 
     [Fact]
