@@ -16,7 +16,7 @@ public class Sin : MonoBehaviour
     {
         // Bobs z around its starting value. The period is 2π·frequency seconds, so frequency 1
         // gives about 6.3 s, and larger values are slower.
-        float deltaZ = baseline + Mathf.Sin(Time.time / frequency) * amplitude;
-        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, deltaZ);
+        float newZ = baseline + Mathf.Sin(Time.time / frequency) * amplitude;
+        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, newZ);
     }
 }
