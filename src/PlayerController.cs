@@ -269,7 +269,7 @@ public class PlayerController : MonoBehaviour
         
         // val goes 0 to 1 and back. It peaks at π/5 ≈ 0.63 s, and a full cycle takes about 1.26 s.
         var val = 1 - (Mathf.Cos((Time.unscaledTime - fizzleStartTime) * Speed) + 1) / 2;
-        var lerp =(Vector3.Lerp(new Vector3(white.r, white.g, white.b), new Vector3(colTarget.r, colTarget.g, colTarget.b), val));
+        var lerp = Vector3.Lerp(new Vector3(white.r, white.g, white.b), new Vector3(colTarget.r, colTarget.g, colTarget.b), val);
         
         Debug.Log(val);
         
